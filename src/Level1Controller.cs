@@ -349,7 +349,7 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 		// i is the colour slot from the shared settings. It picks the chip colour and the offset
 		// on the cell, while tmpPlayerIndex packs players densely from 0.
 		for (int i = 0; i < playersTypes.Length; i++){
-			if(playersTypes[i] == SharedModel.PlayerType.NONE) {
+			if(playersTypes[i] == SharedModel.PlayerType.NO_PLAYER) {
 				continue;
 			}
 			
@@ -381,7 +381,7 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 		}
 		
 		// The first filled slot always moves first. This assumes at least one player type is not
-		// NONE.
+		// NO_PLAYER.
 		currPlayer								= players[0];
 		
 		dice0									= GameObject.Instantiate(Resources.Load("prefabs/prfbDice")) as GameObject;
@@ -803,7 +803,7 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 		}
 		
 		
-		// players has playersAmount slots, but only non-NONE types are filled, from index 0 up.
+		// players has playersAmount slots, but only non-NO_PLAYER types are filled, from index 0 up.
 		// Empty slots stay null and are skipped. These loops end only if at least one player
 		// exists.
 		currPlayerIndex						 = (currPlayerIndex + 1) % playersAmount;

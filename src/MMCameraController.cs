@@ -186,6 +186,6 @@ public class MMCameraController : MonoBehaviour
 	
 	public void startGame()
 	{
-
+		hidePopup("playersSelect");
 	}
 }

@@ -648,9 +648,9 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 			if(i < realDiceValue) {
 				seq.Append	(HOTween.To(currPlayer.chip.transform, 0.2F, new TweenParms().Prop("position", nextAnchor.transform.position).Ease(EaseType.EaseOutSine).OnComplete(onCompleteMoveStep)));
 			} else {
-				seq.Append  (HOTween.To(currPlayer.chip.transform, 0.2F, new TweenParms().Prop("position", new Vector3(nextAnchor.transform.position.x + SharedModel.playerChipsShift[currPlayerIndex].x*tmp_ch_hshift, 
+				seq.Append  (HOTween.To(currPlayer.chip.transform, 0.2F, new TweenParms().Prop("position", new Vector3(nextAnchor.transform.position.x + SharedModel.playerChipsShift[currPlayer.colorIndex].x*tmp_ch_hshift, 
 				                                                                                                       nextAnchor.transform.position.y,
-				                                                                                                       nextAnchor.transform.position.z + SharedModel.playerChipsShift[currPlayerIndex].y*tmp_ch_vshift)).Ease(EaseType.EaseOutSine).OnComplete(onCompleteMoveStep)));
+				                                                                                                       nextAnchor.transform.position.z + SharedModel.playerChipsShift[currPlayer.colorIndex].y*tmp_ch_vshift)).Ease(EaseType.EaseOutSine).OnComplete(onCompleteMoveStep)));
 			}
 			
 		}
@@ -782,9 +782,9 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 		tmp_ch_vshift 		= CHIP_VSHIFT3;
 		
 		
-		HOTween.To(currPlayer.chip.transform, 0.4F, new TweenParms().Prop("position", new Vector3(next.x + SharedModel.playerChipsShift[currPlayerIndex].x*tmp_ch_hshift, 
+		HOTween.To(currPlayer.chip.transform, 0.4F, new TweenParms().Prop("position", new Vector3(next.x + SharedModel.playerChipsShift[currPlayer.colorIndex].x*tmp_ch_hshift, 
 		                                                                                     next.y,
-		                                                                                     next.z + SharedModel.playerChipsShift[currPlayerIndex].y*tmp_ch_vshift)).Ease(EaseType.EaseInSine).OnComplete(checkCellWherePlayerChipStopped));
+		                                                                                     next.z + SharedModel.playerChipsShift[currPlayer.colorIndex].y*tmp_ch_vshift)).Ease(EaseType.EaseInSine).OnComplete(checkCellWherePlayerChipStopped));
 	}
 	
 	private void setNextCurrPlayer() {				

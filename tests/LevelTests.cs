@@ -114,6 +114,8 @@ public class LevelTests
 		Throw(1, 2);
 		Until(() => CellOf(green) == 3 && Shown("msg_move_green"), 15);
 		Assert.Equal(14, CellOf(red));
+		Vector3 offset = green.transform.position - AnchorPos(3);
+		Assert.Equal(new[] { -0.4f, -0.25f }, new[] { offset.x, offset.z }.Select(v => (float)System.Math.Round(v, 3)));
 	}
 
 	[Theory]

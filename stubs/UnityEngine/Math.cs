@@ -173,16 +173,10 @@ namespace UnityEngine
 	public static class Random
 	{
 		private static System.Random _rng = new System.Random();
-		private static int _seed;
 
 		public static int seed
 		{
-			get { return _seed; }
-			set
-			{
-				_seed = value;
-				_rng = new System.Random(value);
-			}
+			set { _rng = new System.Random(value); }
 		}
 
 		public static float value => (float)_rng.NextDouble();

@@ -129,11 +129,7 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 
 		/// <summary>Each renderer has its own material, copies included.</summary>
-		public Material material
-		{
-			get { return _material ?? (_material = new Material()); }
-			set { _material = value; }
-		}
+		public Material material => _material ?? (_material = new Material());
 
 		internal override Object Copy()
 		{

@@ -121,8 +121,6 @@ namespace UnityEngine
 		public Camera camera => GetComponent<Camera>();
 
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 	}
 
 	public class Behaviour : Component

@@ -19,13 +19,13 @@ public class MusicPlayerController : MonoBehaviour
 
     public void playMusicWin()
 	{
-		// The win tune is gated by the sound setting, not the music setting, and does not set
-		// loop, so it keeps whatever loop value the previous call left.
+		// The win tune is gated by the sound setting, not the music setting, and plays once.
 		if (!SharedModel.me.isSoundPlaying)
 		{
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = _current = musicWin;
 		audio.Play();
 	}

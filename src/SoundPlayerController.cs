@@ -36,9 +36,8 @@ public class SoundPlayerController : MonoBehaviour
 		return;
 	}
 	audio.Stop();
-	// Random.value can return 1.0, which gives index 5 and matches no branch, so the previously
-	// assigned clip is replayed.
-	int randIndex = (int)(UnityEngine.Random.value * 5);
+	audio.loop = false;
+	int randIndex = UnityEngine.Random.Range(0, 5);
 	if ( randIndex == 0)
 	{
 		audio.clip = bonus0;
@@ -70,6 +69,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = bonus4;
 		audio.Play();
 	}
@@ -86,6 +86,7 @@ public class SoundPlayerController : MonoBehaviour
 		{
 			audio.Stop();
 		}
+		audio.loop = false;
 		audio.clip = diceDrop;
 		audio.Play();
 	}
@@ -104,7 +105,7 @@ public class SoundPlayerController : MonoBehaviour
 
 		audio.Stop();
 		audio.clip = diceShake;
-		// Loop stays on after this; stopCurrentSound is what turns it off again.
+		// Loop stays on until stopCurrentSound or another effect turns it off again.
 		audio.loop = true;
 		audio.Play();
 	}
@@ -116,6 +117,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = chipMove;
 		audio.Play();
 	}
@@ -127,6 +129,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = soundFail;
 		audio.Play();
 	}
@@ -138,6 +141,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = soundStop;
 		audio.Play();
 	}
@@ -149,6 +153,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = soundMove;
 		audio.Play();
 	}
@@ -160,6 +165,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = soundWin;
 		audio.Play();
 	}
@@ -171,6 +177,7 @@ public class SoundPlayerController : MonoBehaviour
 			return;
 		}
 		audio.Stop();
+		audio.loop = false;
 		audio.clip = soundStartCounter;
 		audio.Play();
 	}

@@ -87,6 +87,9 @@ public class LevelTests
 		Assert.Equal("dice_shake", Playing("SoundPlayer"));
 		Assert.True(dice0.transform.position.x > before.x + 0.5f && dice0.transform.position.z > before.z + 0.5f);
 		Assert.Equal(1f, Pos("dice1").x - dice0.transform.position.x, 3);
+		// Carried long enough, the dice touch the board: that drop sound must not loop on from the shake.
+		Until(() => { EngineHost.MousePosition += new Vector3(1, 1, 0); return Playing("SoundPlayer") == "dice_drop"; }, 3);
+		Assert.False(Find("SoundPlayer").GetComponent<AudioSource>().loop);
 
 		EngineHost.MouseButton = false;
 		dice0.SendMessage("OnMouseUp");
@@ -162,6 +165,7 @@ public class LevelTests
 		GameObject winner = Chips.Single(c => CellOf(c) == Scenes.FINISH_CELL[map - 1]);
 		Assert.True(Shown(winner == Chips[0] ? "bonus_win_red" : "bonus_win_yellow"));
 		Assert.Equal("music_win", Playing("MusicPlayer"));
+		Assert.False(Find("MusicPlayer").GetComponent<AudioSource>().loop);
 		Assert.Equal("sound_win", Playing("SoundPlayer"));
 		Assert.All(Find("FireworksSet").transform.Cast<Transform>(), f => Assert.True(f.GetComponent<ParticleEmitter>().emit));
 

@@ -179,5 +179,8 @@ namespace UnityEngine
 		}
 
 		public static float value => (float)_rng.NextDouble();
+
+		/// <summary>An int from min up to, not including, max.</summary>
+		public static int Range(int min, int max) => _rng.Next(min, max);
 	}
 }

@@ -26,8 +26,7 @@ public class MMButton : MonoBehaviour
 			return;
 		}
 		
-		// The hover sound is gated on sndClick being set, not sndOver.
-		if (sndClick)
+		if (sndOver)
 		{
 			audio.PlayOneShot(sndOver);
 		}

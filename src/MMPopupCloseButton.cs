@@ -9,7 +9,7 @@ public class MMPopupCloseButton : MMButton
 	void OnMouseEnter()
 	{
 		
-		if (sndClick)
+		if (sndOver)
 		{
 			audio.PlayOneShot(sndOver);
 		}

@@ -34,7 +34,7 @@ public class MMToggleButton : MonoBehaviour
 	
 	void OnMouseEnter ()
 	{
-		if (sndClick)
+		if (sndOver)
 		{
 			audio.PlayOneShot(sndOver);
 		}

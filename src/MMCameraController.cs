@@ -37,20 +37,19 @@ public class MMCameraController : MonoBehaviour
 		_currScreen = ShowScreen.NO_SCREEN;
 		// The menu objects are looked up by name, so renaming them in the scene breaks Start with
 		// a null reference.
-		GameObject gameObject = GameObject.Find("blurred_bg").gameObject;
-		_blurredBg = gameObject.GetComponent(typeof(GUITexture)) as GUITexture;
+		_blurredBg = GameObject.Find("blurred_bg").GetComponent<GUITexture>();
 		
 		_btnPoStrane = GameObject.Find("btn_po_strane");
 		_btnVokrugSveta = GameObject.Find("btn_vokrug");
 		_btnVKosmose = GameObject.Find("btn_vkosmose");
 		
-		aboutPopup = (MMPopup)GameObject.Find("about_popup").GetComponent<MMPopup>();
-		settingsPopup = (MMSettingsPopup)GameObject.Find("settings_popup").GetComponent<MMSettingsPopup>();
-		rulesPopup = (MMPopup) GameObject.Find("rules_popup").GetComponent<MMPopup>();
+		aboutPopup = GameObject.Find("about_popup").GetComponent<MMPopup>();
+		settingsPopup = GameObject.Find("settings_popup").GetComponent<MMSettingsPopup>();
+		rulesPopup = GameObject.Find("rules_popup").GetComponent<MMPopup>();
 		// Must run after the lookup; it only changes the label rectangle used in OnGUI.
 		rulesPopup.setWideContent();
-		historyPopup = (MMPopup)GameObject.Find("history_popup").GetComponent<MMPopup>();
-		playersPopup = (MMPlayersPopup)GameObject.Find("players_popup").GetComponent<MMPlayersPopup>();
+		historyPopup = GameObject.Find("history_popup").GetComponent<MMPopup>();
+		playersPopup = GameObject.Find("players_popup").GetComponent<MMPlayersPopup>();
 				
 		aboutPopup.content = "The computer game “Desktop Journey”\n\nThis game is a digital implementation of soviet board games “The Journey”, “The Big Journey”, “The Space Journey”. In this version we may play with computer opponents or with your friends.\nIn this game used adjusted images from child magazine “Veseliye kartinki”.\nThe game was developed by  Sample Studio in 2012";
 		historyPopup.content = "Soviet board games\n\nWhat was a soviet childhood? It was a time with kind tales, unsophisticated cartoons, simple toys and great world of children fantasy that played.  The biggest part of children games was engaged by board games like checkers, checkmates, cards, monopoly and games from children magazines. The unforgotten classic board game was game “The Journey”. It was published in start of 80th. And later was published two addons. Every game is place of great fantasy of soviet children artists. Even today it bring fun to parents and their childrens. ";

@@ -25,8 +25,7 @@ public class MMPopup : MonoBehaviour
 		wideContent = new Rect(110, 180, 780, 360);
 		currContentRect = standartContent;
 		
-        GameObject gameObject = transform.Find("btn_ok").gameObject;
-        _btnClose = (gameObject.GetComponent(typeof (GUITexture)) as GUITexture);
+        _btnClose = transform.Find("btn_ok").GetComponent<GUITexture>();
         _bg = guiTexture;
 	}
 

@@ -18,24 +18,24 @@ public class MMSettingsPopup : MonoBehaviour, IUIActionDelegate
         _isShowContent = false;
 		
         GameObject gameObject = transform.Find("btn_ok").gameObject;
-        _btnClose = (gameObject.GetComponent(typeof (GUITexture)) as GUITexture);
+        _btnClose = gameObject.GetComponent<GUITexture>();
 
 		gameObject = transform.Find("btn_sound").gameObject;
 		// Toggles start from the current settings so their textures match before the first click.
 		gameObject.GetComponent<MMToggleButton>().isToggled = SharedModel.me.isSoundPlaying;
 		gameObject.GetComponent<MMToggleButton>().d = this;
-        _btnSound = (gameObject.GetComponent(typeof (GUITexture)) as GUITexture);
+        _btnSound = gameObject.GetComponent<GUITexture>();
 
 		
 		gameObject = transform.Find("btn_music").gameObject;
 		gameObject.GetComponent<MMToggleButton>().isToggled = SharedModel.me.isMusicPlaying;
 		gameObject.GetComponent<MMToggleButton>().d = this;
-        _btnMusic = (gameObject.GetComponent(typeof (GUITexture)) as GUITexture);
+        _btnMusic = gameObject.GetComponent<GUITexture>();
 
         gameObject = transform.Find("btn_fullscreen").gameObject;
 		gameObject.GetComponent<MMToggleButton>().isToggled = Screen.fullScreen;
 		gameObject.GetComponent<MMToggleButton>().d = this;
-        _btnFullscreen = (gameObject.GetComponent(typeof (GUITexture)) as GUITexture);
+        _btnFullscreen = gameObject.GetComponent<GUITexture>();
 
         _bg = guiTexture;
     }

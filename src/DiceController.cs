@@ -66,7 +66,7 @@ public class DiceController : MonoBehaviour {
 	
 	public void randomDrop() {
 		// Places the die within 1 unit of the centre on x and z, 4 to 6 units up, before throwing.
-		transform.position = new Vector3(Random.value*2-1, Random.value*2 + 4, Random.value*2-1);
+		transform.position = new Vector3(Random.value*2-1, Random.value*DICE_DROP_HEIGHT_SPREAD + 4, Random.value*2-1);
 		transform.rigidbody.AddTorque(new Vector3(Random.value*3+9, Random.value*3+9, Random.value*3+9));
 		this.drop();
 	}

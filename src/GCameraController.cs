@@ -102,11 +102,11 @@ public class GCameraController : MonoBehaviour {
 		
 		
 		// Moves 10% of the remaining distance each frame, easing the camera toward the target.
-		float _zoomFactor = 0.1f;
+		float followFactor = 0.1f;
 		Vector3 newCameraPosition = new Vector3(
-			Mathf.Lerp(camera.transform.position.x, newPosition.x, _zoomFactor),
-			Mathf.Lerp(camera.transform.position.y, newPosition.y, _zoomFactor),
-			Mathf.Lerp(camera.transform.position.z, newPosition.z, _zoomFactor)
+			Mathf.Lerp(camera.transform.position.x, newPosition.x, followFactor),
+			Mathf.Lerp(camera.transform.position.y, newPosition.y, followFactor),
+			Mathf.Lerp(camera.transform.position.z, newPosition.z, followFactor)
 
 		);
 		camera.transform.position = newCameraPosition;

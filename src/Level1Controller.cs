@@ -456,8 +456,8 @@ public class Level1Controller : MonoBehaviour, IDiceDelegate, IUIActionDelegate
 			Vector3 newPos				 = currPlayer.chip.transform.position;
 			// The direction from the chip towards the world origin. The dice are placed 1.8 units
 			// from the chip on that side, at height 0.5, and the pair is split 0.5 to each side.
-			Vector3 screenPointInScene	 = Vector3.zero-newPos;
-			float angle = Mathf.Atan2 (screenPointInScene.z, screenPointInScene.x);
+			Vector3 toOrigin	 = Vector3.zero-newPos;
+			float angle = Mathf.Atan2 (toOrigin.z, toOrigin.x);
 			Vector3 diceBasePos			 = new Vector3(newPos.x + Mathf.Cos(angle)*1.8F, 0.5F, newPos.z + Mathf.Sin(angle)*1.8F);
 			
 			Vector3 dicesBasePoint		 = Vector3.Lerp(dice0.transform.position, dice1.transform.position, 0.5F);

@@ -154,8 +154,8 @@ public class SharedModel: MonoBehaviour
     /// nothing is reset here.
     /// </summary>
     public static void initializeTravelMapAnchors(GameObject[] list) {
-        foreach (GameObject w in list) {
-            AnchorController ac = w.GetComponent<AnchorController>();
+        foreach (GameObject anchor in list) {
+            AnchorController ac = anchor.GetComponent<AnchorController>();
             string name = ac.name;
 
 	        // The index is the digits after the "anchor" prefix, so "anchor42" gives Substring(6,
@@ -273,8 +273,8 @@ public class SharedModel: MonoBehaviour
     /// Unlisted indices are left unchanged.
     /// </summary>
     public static void initializeWorldMapAnchors(GameObject[] list) {
-        foreach (GameObject w in list) {
-            AnchorController ac = w.GetComponent<AnchorController>();
+        foreach (GameObject anchor in list) {
+            AnchorController ac = anchor.GetComponent<AnchorController>();
             string name = ac.name;
 
 	        ac.index = int.Parse(name.Substring(MAP_ANCHOR_NAME.Length, name.Length - MAP_ANCHOR_NAME.Length));
@@ -328,8 +328,8 @@ public class SharedModel: MonoBehaviour
     /// Unlisted indices are left unchanged.
     /// </summary>
     public static void initializeSpaceMapAnchors(GameObject[] list) {
-        foreach (GameObject w in list) {
-            AnchorController ac = w.GetComponent<AnchorController>();
+        foreach (GameObject anchor in list) {
+            AnchorController ac = anchor.GetComponent<AnchorController>();
             string name = ac.name;
 
 	        ac.index = int.Parse(name.Substring(MAP_ANCHOR_NAME.Length, name.Length - MAP_ANCHOR_NAME.Length));
